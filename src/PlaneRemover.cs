@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.CompilerServices;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+using UnityEngine;
+
+/// <summary>
+/// Removes its own object itsLifetime seconds after it starts; zero removes it at the end of the
+/// frame.
+/// </summary>
+[System.Serializable]
+public class PlaneRemover : MonoBehaviour
+{
+    public float itsLifetime;
+    public virtual void  Start()
+    {
+        UnityEngine.Object.Destroy(this.gameObject,itsLifetime);
+    }
+
+
+    public virtual void  Main()
+    {
+    }
+}
