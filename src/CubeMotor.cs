@@ -67,7 +67,7 @@ public class CubeMotor : MonoBehaviour{
 			// Each step is capped at half a unit, so a long frame cannot carry a cube past the
 			// cube below it.
 			w0 = Mathf.Min(itsFallSpeed * Time.deltaTime, 0.5f);
-			itsTransform.Translate(itsTestVector * w0);
+			itsTransform.Translate(itsTestVector * w0, Space.World);
 			isMoved = true;
 		}
 	}
