@@ -20,11 +20,12 @@ public static class Program
 
     static void Frames(int n) { for (int i = 0; i < n && !Application.quitRequested; i++) Engine.Frame(); }
 
+    // A release runs one more frame, so that the screen shows what the release did.
     static void Mouse(float x, float y, bool held)
     {
         Input.mousePosition = new Vector3(x, Screen.height - y, 0);
         Input.mouseHeld = held;
-        Frames(1);
+        Frames(held ? 1 : 2);
     }
 
     /// <summary>Runs one typed command; returns what it prints.</summary>
@@ -63,7 +64,7 @@ public static class Program
     public static string Show()
     {
         var o = new StringBuilder();
-        foreach (var d in GUI.drawn) o.AppendLine($"{d.kind} {R(d.rect)} {d.text} [{d.style}]".Replace("  ", " "));
+        foreach (var d in GUI.drawn) o.AppendLine($"{d.kind} {R(d.rect)} {d.text?.Replace("\n", "\\n")} [{d.style}]".Replace("  ", " "));
         // The board as the screen shows it: colour from the face's atlas column, pressed from its row.
         var cells = new string[10, 10];
         var faces = Object.FindObjectsOfType(typeof(UnitPlaneUtil)).Cast<UnitPlaneUtil>().Where(u => u.name == "CubeColorPlane");
@@ -81,7 +82,7 @@ public static class Program
         {
             if (!r.enabled || r.name == "CubeColorPlane") continue;
             var text = r.GetComponent<TextMesh>()?.text;
-            o.AppendLine($"{r.name} {r.transform.position}" + (text == null ? "" : $" \"{text.Replace("\n", "\\n")}\""));
+            o.AppendLine($"{r.name} {r.transform.position} [{r.material?.name}]" + (text == null ? "" : $" \"{text.Replace("\n", "\\n")}\""));
         }
         var cam = Camera.main;
         o.AppendLine($"camera {cam.transform.position} rect {cam.rect.x:0.00},{cam.rect.y:0.00} {cam.rect.width:0.00}x{cam.rect.height:0.00}");

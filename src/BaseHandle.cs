@@ -68,9 +68,9 @@ public class BaseHandle : MonoBehaviour {
 
 				isDraging	= false;
 
-				// Sign of the 2D cross product: zero or negative means the mouse moved clockwise,
-				// e.g. (1,0) to (0,-1) gives -1, which calls CommandLeft.
-				if ( 0f >= ( ( itsDragPoint.x * aMousePoint.y ) - ( aMousePoint.x * itsDragPoint.y ) ) )
+				// Sign of the 2D cross product: positive means the mouse moved counter-clockwise,
+				// e.g. (1,0) to (0,1) gives 1, which calls CommandLeft; a clockwise drag turns right.
+				if ( 0f < ( ( itsDragPoint.x * aMousePoint.y ) - ( aMousePoint.x * itsDragPoint.y ) ) )
 					itsGameController.CommandLeft ();
 				else
 					itsGameController.CommandRight ();
