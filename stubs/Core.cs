@@ -83,8 +83,8 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver) throw new MissingMethodException(name, method);
         }
 
-        public static GameObject Find(string name) => Engine.Live().FirstOrDefault(g => g.name == name);
-        public static GameObject FindWithTag(string tag) => Engine.Live().FirstOrDefault(g => g.tag == tag);
+        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
     }
 
     public class Component : Object
@@ -188,8 +188,15 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Tree(GameObject g) =>
             new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Tree(c.gameObject)));
-        internal static IEnumerable<GameObject> Live() => objects.Where(g => g.activeInHierarchy).ToList();
-        static List<MonoBehaviour> Behaviours() => Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        internal static IEnumerable<GameObject> Live() => objects.Where(g => g.activeInHierarchy);
+        internal static List<T> All<T>() where T : Component
+        {
+            var list = new List<T>();
+            foreach (var g in objects)
+                if (g.activeInHierarchy)
+                    foreach (var c in g.components) if (c is T t) list.Add(t);
+            return list;
+        }
         static bool Alive(Component c) => !c.destroyed && c.gameObject.inScene && c.gameObject.activeInHierarchy;
 
         internal static object Call(Component c, string method, params object[] args)
@@ -262,16 +269,19 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            foreach (var m in Behaviours().Where(m => m.awoken && !m.started))
+            var live = All<MonoBehaviour>();
+            foreach (var m in live.Where(m => m.awoken && !m.started).ToList())
             {
                 if (!Alive(m)) continue;
                 m.started = true;
                 if (Call(m, "Start") is IEnumerator e) StartCoroutine(m, e);
             }
-            foreach (var m in Behaviours()) if (Alive(m)) Call(m, "FixedUpdate");
-            foreach (var b in Live().SelectMany(g => g.components.OfType<Rigidbody>()).ToList()) b.Step(Time.deltaTime);
+            // As in Unity, a component gets its updates only after its Start.
+            live.RemoveAll(m => !m.started);
+            foreach (var m in live) if (Alive(m)) Call(m, "FixedUpdate");
+            foreach (var b in All<Rigidbody>()) b.Step(Time.deltaTime);
             Mouse();
-            foreach (var m in Behaviours()) if (Alive(m)) Call(m, "Update");
+            foreach (var m in live) if (Alive(m)) Call(m, "Update");
             foreach (var r in routines.ToList())
             {
                 if (r.owner.destroyed || !r.owner.gameObject.inScene) { routines.Remove(r); continue; }
@@ -279,7 +289,7 @@ namespace UnityEngine
                 if (!Step(r)) routines.Remove(r);
             }
             GUI.BeginFrame();
-            foreach (var m in Behaviours()) if (Alive(m)) { GUI.matrix = Matrix4x4.identity; Call(m, "OnGUI"); }
+            foreach (var m in live) if (Alive(m)) { GUI.matrix = Matrix4x4.identity; Call(m, "OnGUI"); }
             foreach (var d in doomed.Where(d => d.time <= Time.time + 1e-4f).ToList())
             {
                 doomed.Remove(d);

@@ -53,7 +53,7 @@ namespace UnityEngine
         {
             var dir = direction.normalized;
             var hits = new List<RaycastHit>();
-            foreach (var c in Engine.Live().SelectMany(g => g.components.OfType<BoxCollider>()))
+            foreach (var c in Engine.All<BoxCollider>())
                 if (c.Cast(origin, dir, out var d) && d <= maxDistance) hits.Add(new RaycastHit { collider = c, distance = d });
             return hits;
         }

@@ -41,4 +41,17 @@ public class ClownTests
         for (int i = 0; i < 24 && !OnTop(p); i++) p.Do("press 7", "wait 0.5");
         Assert.True(OnTop(p));
     }
+
+    [Fact]
+    public void AStreakShortensTheSleep()
+    {
+        float Wake(int streak)
+        {
+            var p = new Play(2);
+            PlayerPrefs.SetInt("ContClear", streak);
+            for (int i = 0; i < 300 && !p.Shows("ClownFace"); i++) p.Do("wait 0.5");
+            return Time.time - 5.5f;
+        }
+        Assert.Equal(0.8f, Wake(10) / Wake(0), 1);
+    }
 }
