@@ -38,7 +38,7 @@ public static class Program
             case "wait": Frames((int)Math.Round(F(1) / Time.deltaTime)); break;
             case "click": Mouse(F(1), F(2), true); Mouse(F(1), F(2), false); break;
             case "down": Mouse(F(1), F(2), true); break;
-            case "move": Mouse(F(1), F(2), true); break;
+            case "move": Mouse(F(1), F(2), Input.mouseHeld); break;
             case "up": Mouse(Input.mousePosition.x, Screen.height - Input.mousePosition.y, false); break;
             case "cube":
                 var p = Camera.main.WorldToScreenPoint(new Vector3(F(1) - 4.5f, F(2) - 4.5f, -1));
