@@ -199,12 +199,12 @@ namespace UnityEngine
         }
         static bool Alive(Component c) => !c.destroyed && c.gameObject.inScene && c.gameObject.activeInHierarchy;
 
-        internal static object Call(Component c, string method, params object[] args)
+        internal static object Call(Component c, string method)
         {
             var key = (c.GetType(), method);
             if (!methods.TryGetValue(key, out var m))
                 methods[key] = m = c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null);
-            return m?.Invoke(c, args);
+            return m?.Invoke(c, null);
         }
 
         internal static void Awake(MonoBehaviour m)
@@ -235,8 +235,8 @@ namespace UnityEngine
         static GameObject Copy(GameObject original, Transform parent)
         {
             var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
+            copy.transform.parent = parent;
             copy.transform.CopyPose(original.transform);
-            if (parent != null) { copy.transform.parent = parent; copy.transform.CopyPose(original.transform); }
             foreach (var c in original.components.Where(c => !(c is Transform)))
             {
                 var n = (Component)Activator.CreateInstance(c.GetType());
