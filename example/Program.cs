@@ -28,6 +28,8 @@ public static class Program
         Frames(held ? 1 : 2);
     }
 
+    static void Click(float x, float y) { Mouse(x, y, true); Mouse(x, y, false); }
+
     /// <summary>Runs one typed command; returns what it prints.</summary>
     public static string Run(string line)
     {
@@ -36,13 +38,13 @@ public static class Program
         switch (w.FirstOrDefault())
         {
             case "wait": Frames((int)Math.Round(F(1) / Time.deltaTime)); break;
-            case "click": Mouse(F(1), F(2), true); Mouse(F(1), F(2), false); break;
+            case "click": Click(F(1), F(2)); break;
             case "down": Mouse(F(1), F(2), true); break;
             case "move": Mouse(F(1), F(2), Input.mouseHeld); break;
             case "up": Mouse(Input.mousePosition.x, Screen.height - Input.mousePosition.y, false); break;
             case "cube":
                 var p = Camera.main.WorldToScreenPoint(new Vector3(F(1) - 4.5f, F(2) - 4.5f, -1));
-                Mouse(p.x, Screen.height - p.y, true); Mouse(p.x, Screen.height - p.y, false);
+                Click(p.x, Screen.height - p.y);
                 break;
             case "press":
                 foreach (var n in w.Skip(1).Select(a => a.Split('=')))

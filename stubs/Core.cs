@@ -34,7 +34,7 @@ namespace UnityEngine
             Engine.Clone((GameObject)original, (position, rotation));
         public static void Destroy(Object obj, float t = 0) => Engine.doomed.Add((obj, Time.time + t));
         public static Object[] FindObjectsOfType(Type type) =>
-            Engine.Live().SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
+            Engine.All<Component>().Where(type.IsInstanceOfType).ToArray();
     }
 
     public class GameObject : Object
@@ -188,7 +188,6 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Tree(GameObject g) =>
             new[] { g }.Concat(g.transform.children.ToList().SelectMany(c => Tree(c.gameObject)));
-        internal static IEnumerable<GameObject> Live() => objects.Where(g => g.activeInHierarchy);
         internal static List<T> All<T>() where T : Component
         {
             var list = new List<T>();

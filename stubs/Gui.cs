@@ -49,8 +49,9 @@ namespace UnityEngine
             return new Vector2(p.x - offset.x, p.y - offset.y);
         }
 
-        static bool Pressed(Rect r) => Input.mouseHeld && r.Contains(Local(pressAt)) && r.Contains(Local(MouseNow));
-        static bool Clicked(Rect r) => Engine.MouseUp && r.Contains(Local(pressAt)) && r.Contains(Local(MouseNow));
+        static bool PressedInside(Rect r) => r.Contains(Local(pressAt)) && r.Contains(Local(MouseNow));
+        static bool Pressed(Rect r) => Input.mouseHeld && PressedInside(r);
+        static bool Clicked(Rect r) => Engine.MouseUp && PressedInside(r);
 
         public static void BeginGroup(Rect r, string text = "")
         {

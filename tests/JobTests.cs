@@ -9,7 +9,7 @@ public class JobTests
     static UnitPlaneUtil[] Faces() => UnityEngine.Object.FindObjectsOfType(typeof(UnitPlaneUtil)).Cast<UnitPlaneUtil>()
         .Where(u => u.name == "CubeColorPlane" && u.transform.position.z < 0).ToArray();
 
-    static int Pressed(Play p) => p.Show().Where(l => l.Length > 0 && (char.IsDigit(l[0]) || l[0] == '.')).Sum(l => l.Count(c => c == '*'));
+    static int Pressed(Play p) => p.Show().Where(Play.IsBoardRow).Sum(l => l.Count(c => c == '*'));
 
     [Fact]
     public void StartFillsTheBoardAndRestartRecordsAFailure()

@@ -29,11 +29,13 @@ public class Play
 
     public bool Shows(string text) => Show().Any(l => l.Contains(text));
 
+    public static bool IsBoardRow(string line) => line.Length > 0 && (char.IsDigit(line[0]) || line[0] == '.');
+
     /// <summary>The board's ten rows, top first, one char a cell: colour digit, or '.' when empty.</summary>
     public string[] Board()
     {
         var s = Show();
-        int i = Array.FindIndex(s, l => l.Length > 0 && (char.IsDigit(l[0]) || l[0] == '.'));
+        int i = Array.FindIndex(s, IsBoardRow);
         return s.Skip(i).Take(10).Select(r => string.Concat(r.PadRight(20).Where((c, k) => k % 2 == 0))).ToArray();
     }
 
