@@ -161,8 +161,9 @@ public class SettingPlaneAction : MonoBehaviour {
 			// While locked, the exit button is drawn as a plain texture and cannot be clicked.
 			GUI.DrawTexture(new Rect(295, 440, 50, 30), itsExitBtnTexture);
 
-			if (itsCubeSelectorMov != 0) {
-				// Moves at 120 pixels per second, so going from slot 0 to slot 3 takes one second.
+			if ((itsCubeSelectorMov != 0) && (Event.current.type == EventType.Repaint)) {
+				// Moves at 120 pixels per second, once a frame on its repaint, so going from slot 0 to
+				// slot 3 takes one second.
 				itsCubeSelectorPos += itsCubeSelectorMov * 120 * Time.deltaTime;
 				
 				// The product turns negative once the selector passes the destination, so it snaps

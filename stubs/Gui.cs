@@ -12,6 +12,16 @@ namespace UnityEngine
         public GUIStyle(string name) { this.name = name; }
     }
 
+    public enum EventType { Layout, Repaint }
+
+    /// <summary>The event OnGUI is called for. Unity calls OnGUI for each event of a frame; the frame
+    /// loop here calls it once, as the repaint.</summary>
+    public class Event
+    {
+        public static Event current = new Event();
+        public EventType type;
+    }
+
     public static class GUI
     {
         public delegate void WindowFunction(int id);
@@ -30,7 +40,7 @@ namespace UnityEngine
         internal static Vector2 pressAt;
         internal static Vector2 MouseNow => new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 
-        internal static void BeginFrame() { drawn.Clear(); offsets.Clear(); offset = Vector2.zero; }
+        internal static void BeginFrame() { drawn.Clear(); offsets.Clear(); offset = Vector2.zero; Event.current.type = EventType.Repaint; }
 
         static void Record(string kind, Rect r, string text, string style)
         {

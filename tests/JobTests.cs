@@ -129,9 +129,12 @@ public class JobTests
         Assert.False(p.Shows("右回転"));
         p.Do("wait 0.3");
         Assert.True(p.Shows("texture 235,100 170x42 [CubeSelector]"));
-        p.Do("click 320 201", "wait 0.3");
+        p.Do("click 320 201");
+        // Unity calls OnGUI for the layout event too; only the repaint moves the selector.
+        var s = (SettingPlaneAction)UnityEngine.Object.FindObjectsOfType(typeof(SettingPlaneAction)).Single();
+        for (int i = 0; i < 15; i++) { Event.current.type = EventType.Layout; s.OnGUI(); p.Do("wait 0.02"); }
         int top = int.Parse(p.Show().Single(l => l.EndsWith("[CubeSelector]")).Split(' ', ',')[2]);
-        Assert.InRange(top, 101, 179);
+        Assert.InRange(top, 136, 140);
         Assert.All(Faces(), f => Assert.Equal(0, f.itsUvRect.y));
         p.Do("wait 0.5");
         Assert.True(p.Shows("texture 235,180 170x42 [CubeSelector]"));
