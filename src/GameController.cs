@@ -96,7 +96,7 @@ public class GameController : MonoBehaviour
    if(0<moveValue){
    CommandRight();}else{
    CommandLeft();}}
-   if(Input.GetButtonDown("SwitchCubeType")&&!Input.GetButtonDown("Void")){
+   if(Input.GetButtonDown("SwitchCubeType")&&!Input.GetButton("Void")){
    if(itsCubeType<3){
    itsCubeType++;}else{
    itsCubeType=0;}

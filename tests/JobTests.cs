@@ -119,6 +119,8 @@ public class JobTests
             Assert.Equal(type > 1, p.Shows($"texture 35,186 15x115 [ColorGuide{type}]"));
             Assert.Equal(type, PlayerPrefs.GetInt("CubeType"));
         }
+        p.Do("press Void", "press Void SwitchCubeType", "wait 0.04");
+        Assert.Equal(0, PlayerPrefs.GetInt("CubeType"));
     }
 
     [Fact]
