@@ -139,7 +139,9 @@ public class ClownMotor : MonoBehaviour
             }
 
             // Detached and handed to physics; the last scripted sideways speed plus 10 percent
-            // becomes the launch velocity.
+            // becomes the launch velocity. The link made on wake goes at the frame's end, when the
+            // clown has left it.
+            Destroy(itsTransform.parent.gameObject);
             itsTransform.parent = null;
             itsRigidbody.isKinematic = false;
             itsRigidbody.useGravity = true;

@@ -192,6 +192,7 @@ public class JobTests
         for (int i = 0; i < 50 && !p.Shows("ChangeEffect(Clone)"); i++) p.Do("wait 0.1");
         Assert.True(p.Shows("ChangeEffect(Clone)"));
         Assert.True(p.Shows("[ClownFace1]"));
+        Assert.Null(GameObject.Find("LinkForClown"));
         for (int i = 0; i < 30 && p.Shows("ClownFace"); i++) p.Do("wait 1");
         Assert.False(p.Shows("ClownFace"));
         Assert.Equal(new Vector3(0, 5.5f, -0.3f), GameObject.Find("Clown").transform.position);
