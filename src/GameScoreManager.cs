@@ -1,10 +1,4 @@
-using System;
-using System.Runtime.CompilerServices;
 using System.Collections;
-using System.Collections.Generic;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using UnityEngine;
 
 /// <summary>
@@ -389,10 +383,5 @@ public class GameScoreManager : MonoBehaviour
     public virtual void  ChangeGuiMatrix( Matrix4x4 theGuiMatrix )
     {
         itsGuiMatrix = theGuiMatrix;
-    }
-
-
-    public virtual void  Main()
-    {
     }
 }

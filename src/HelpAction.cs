@@ -1,10 +1,4 @@
-using System;
-using System.Runtime.CompilerServices;
 using System.Collections;
-using System.Collections.Generic;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using UnityEngine;
 
 /// <summary>
@@ -49,7 +43,7 @@ public class HelpAction : MonoBehaviour
         {
             itsHelpString[num2] = itsHelpTexts[num2].text;
             // Builds "n / total" labels, for example "2 / 5" for the second of five pages.
-            itsPageRtString[num2] = RuntimeServices.op_Addition(RuntimeServices.op_Addition(num2 + 1," / "),num);
+            itsPageRtString[num2] = (num2 + 1) + " / " + num;
         }
         itsPageLtString = "page -";
         // Index of the last page; with no texts this is -1 and OnGUI indexes an empty array.
@@ -111,7 +105,7 @@ public class HelpAction : MonoBehaviour
                 // Disables input straight away so no further presses land during the 0.3 s before
                 // removal.
                 isOperationAvail = false;
-                UnityEngine.Object.Destroy(gameObject,0.3f);
+                Destroy(gameObject,0.3f);
             }
         }
         else
@@ -128,10 +122,5 @@ public class HelpAction : MonoBehaviour
     public virtual void  ChangeGuiMatrix( Matrix4x4 theGuiMatrix )
     {
         itsGuiMatrix = theGuiMatrix;
-    }
-
-
-    public virtual void  Main()
-    {
     }
 }

@@ -1,8 +1,3 @@
-using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using UnityEngine;
 
 /// <summary>
@@ -39,10 +34,5 @@ public class JetController : MonoBehaviour
         itsEmitter.emit = false;
         itsAudio0.Stop();
         itsAudio1.StopAudio(0f);
-    }
-
-
-    public virtual void  Main()
-    {
     }
 }

@@ -1,8 +1,3 @@
-using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using UnityEngine;
 
 /// <summary>
@@ -36,10 +31,5 @@ public class NoticePlaneAction : MonoBehaviour
     public virtual void  ChangeGuiMatrix( Matrix4x4 theGuiMatrix )
     {
         itsGuiMatrix = theGuiMatrix;
-    }
-
-
-    public virtual void  Main()
-    {
     }
 }

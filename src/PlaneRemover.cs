@@ -1,8 +1,3 @@
-using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using UnityEngine;
 
 /// <summary>
@@ -15,11 +10,6 @@ public class PlaneRemover : MonoBehaviour
     public float itsLifetime;
     public virtual void  Start()
     {
-        UnityEngine.Object.Destroy(this.gameObject,itsLifetime);
-    }
-
-
-    public virtual void  Main()
-    {
+        Destroy(this.gameObject,itsLifetime);
     }
 }
