@@ -32,7 +32,7 @@ public class GameScoreManager : MonoBehaviour
     private string[] itsGameRecordKey;
     private string[] itsTopRecordKey;
     private string[] itsTopStatusKey;
-    private string[] itsStatusLasbel;
+    private string[] itsStatusLabel;
     private bool isRecordDetail;
     private bool isForceDetail;
     private int itsForceCurrent1;
@@ -73,14 +73,14 @@ public class GameScoreManager : MonoBehaviour
         itsTopStatusKey[2] = "TopStatus3";
         itsTopStatusKey[3] = "TopStatus4";
         itsTopStatusKey[4] = "TopStatus5";
-        itsStatusLasbel = new string[7];
-        itsStatusLasbel[0] = "完成";
-        itsStatusLasbel[1] = "残１";
-        itsStatusLasbel[2] = "残２";
-        itsStatusLasbel[3] = "残３";
-        itsStatusLasbel[4] = "残４";
-        itsStatusLasbel[5] = "残５";
-        itsStatusLasbel[6] = "失敗";
+        itsStatusLabel = new string[7];
+        itsStatusLabel[0] = "完成";
+        itsStatusLabel[1] = "残１";
+        itsStatusLabel[2] = "残２";
+        itsStatusLabel[3] = "残３";
+        itsStatusLabel[4] = "残４";
+        itsStatusLabel[5] = "残５";
+        itsStatusLabel[6] = "失敗";
     }
 
 
@@ -148,7 +148,7 @@ public class GameScoreManager : MonoBehaviour
 
     public virtual void  OnGUI()
     {
-        int num = default(int);
+        int theRow;
         // Hidden until the first GameReset; after that it stays drawn through play and results.
         if(-2 < itsGameStatus)
         {
@@ -182,26 +182,26 @@ public class GameScoreManager : MonoBehaviour
             // player has collapsed it.
             if(isRecordDetail || isForceDetail)
             {
-            for(num = 0; num < 7; num++)
+            for(theRow = 0; theRow < 7; theRow++)
             {
-                GUI.Label(new Rect(0f,65f + num * 25,90f,25f),itsStatusLasbel[num],itsTitleStyle);
-                if(num == itsCurrentRecord1 || num == itsForceCurrent1)
-                    GUI.Label(new Rect(0f,65f + num * 25,90f,25f),itsGameRecord[num].ToString(),itsCurrentStyle);
+                GUI.Label(new Rect(0f,65f + theRow * 25,90f,25f),itsStatusLabel[theRow],itsTitleStyle);
+                if(theRow == itsCurrentRecord1 || theRow == itsForceCurrent1)
+                    GUI.Label(new Rect(0f,65f + theRow * 25,90f,25f),itsGameRecord[theRow].ToString(),itsCurrentStyle);
                 else
-                    GUI.Label(new Rect(0f,65f + num * 25,90f,25f),itsGameRecord[num].ToString(),itsScoreStyle);
+                    GUI.Label(new Rect(0f,65f + theRow * 25,90f,25f),itsGameRecord[theRow].ToString(),itsScoreStyle);
             }
         GUI.Label(new Rect(0f,255f,90f,25f),"高得点",itsHeaderStyle);
-        for(num = 0; num < 5; num++)
-            if(0 < itsTopRecord[num])
+        for(theRow = 0; theRow < 5; theRow++)
+            if(0 < itsTopRecord[theRow])
             {
-                GUI.Label(new Rect(0f,280f + num * 25,90f,25f),itsStatusLasbel[itsTopStatus[num]],itsTitleStyle);
-                if(num == itsCurrentRecord2 || num == itsForceCurrent2)
-                    GUI.Label(new Rect(0f,280f + num * 25,90f,25f),itsTopRecord[num].ToString(),itsCurrentStyle);
+                GUI.Label(new Rect(0f,280f + theRow * 25,90f,25f),itsStatusLabel[itsTopStatus[theRow]],itsTitleStyle);
+                if(theRow == itsCurrentRecord2 || theRow == itsForceCurrent2)
+                    GUI.Label(new Rect(0f,280f + theRow * 25,90f,25f),itsTopRecord[theRow].ToString(),itsCurrentStyle);
                 else
-                    GUI.Label(new Rect(0f,280f + num * 25,90f,25f),itsTopRecord[num].ToString(),itsScoreStyle);
+                    GUI.Label(new Rect(0f,280f + theRow * 25,90f,25f),itsTopRecord[theRow].ToString(),itsScoreStyle);
             }
             else
-                GUI.Label(new Rect(0f,280f + num * 25,90f,25f),"-",itsHeaderStyle);
+                GUI.Label(new Rect(0f,280f + theRow * 25,90f,25f),"-",itsHeaderStyle);
             }
         if(itsCertification1)
             GUI.Label(new Rect(60f,415f,24f,24f),itsCertification1Picture);
@@ -258,59 +258,59 @@ public class GameScoreManager : MonoBehaviour
     /// </summary>
     private void TestRecord( int theScore, int theStatus )
     {
-        int num = default(int);
-        bool flag = default(bool);
-        bool flag2 = default(bool);
+        int theSlot;
+        bool isChanged;
+        bool isCertified;
         // Zero or negative scores skip the tables and the streak entirely.
         if(0 < theScore)
         {
-            flag = false;
+            isChanged = false;
             if(itsGameRecord[theStatus] < theScore)
             {
                 itsGameRecord[theStatus] = theScore;
                 PlayerPrefs.SetInt(itsGameRecordKey[theStatus],theScore);
                 itsCurrentRecord1 = theStatus;
-                flag = true;
+                isChanged = true;
             }
-            num = 4;
-            while(0 <= num)
+            theSlot = 4;
+            while(0 <= theSlot)
             {
                 // Orders by score first, then by lower status: 100 complete keys to 1000, 100 with
                 // status 1 keys to 999, so equal scores favour the better outcome.
-                if(itsTopRecord[num] * 10 - itsTopStatus[num] < theScore * 10 - theStatus)
+                if(itsTopRecord[theSlot] * 10 - itsTopStatus[theSlot] < theScore * 10 - theStatus)
                 {
                     // Insertion sort from the bottom: each beaten slot moves down one, and slot
                     // 4's old value is dropped.
-                    if(num < 4)
+                    if(theSlot < 4)
                     {
-                        itsTopRecord[num + 1] = itsTopRecord[num];
-                        itsTopStatus[num + 1] = itsTopStatus[num];
-                        PlayerPrefs.SetInt(itsTopRecordKey[num + 1],itsTopRecord[num]);
-                        PlayerPrefs.SetInt(itsTopStatusKey[num + 1],itsTopStatus[num]);
+                        itsTopRecord[theSlot + 1] = itsTopRecord[theSlot];
+                        itsTopStatus[theSlot + 1] = itsTopStatus[theSlot];
+                        PlayerPrefs.SetInt(itsTopRecordKey[theSlot + 1],itsTopRecord[theSlot]);
+                        PlayerPrefs.SetInt(itsTopStatusKey[theSlot + 1],itsTopStatus[theSlot]);
                     }
-                    itsTopRecord[num] = theScore;
-                    itsTopStatus[num] = theStatus;
-                    PlayerPrefs.SetInt(itsTopRecordKey[num],theScore);
-                    PlayerPrefs.SetInt(itsTopStatusKey[num],theStatus);
-                    itsCurrentRecord2 = num;
-                    flag = true;
+                    itsTopRecord[theSlot] = theScore;
+                    itsTopStatus[theSlot] = theStatus;
+                    PlayerPrefs.SetInt(itsTopRecordKey[theSlot],theScore);
+                    PlayerPrefs.SetInt(itsTopStatusKey[theSlot],theStatus);
+                    itsCurrentRecord2 = theSlot;
+                    isChanged = true;
                 }
                 else
                 {
                     // The table is sorted, so once a slot is not beaten none above it can be.
                     break;
                 }
-                num--;
+                theSlot--;
             }
-            if(flag)
+            if(isChanged)
             {
             if(!itsCertification1)
             {
-            flag2 = true;
-            for(num = 0; num < 5; num++)
-                if(itsTopRecord[num] < 1000 || 0 < itsTopStatus[num])
-                    flag2 = false;
-            if(flag2 == true)
+            isCertified = true;
+            for(theSlot = 0; theSlot < 5; theSlot++)
+                if(itsTopRecord[theSlot] < 1000 || 0 < itsTopStatus[theSlot])
+                    isCertified = false;
+            if(isCertified)
             {
             itsCertification1 = true;
             PlayerPrefs.SetInt("Cert1",1);
@@ -328,7 +328,7 @@ public class GameScoreManager : MonoBehaviour
             itsContinuousScore = 0;
             PlayerPrefs.SetInt("ContClear",0);
             PlayerPrefs.SetInt("ContScore",0);
-            flag = true;
+            isChanged = true;
             }
             }
         else
@@ -347,11 +347,11 @@ public class GameScoreManager : MonoBehaviour
             itsContinuousRecord = itsContinuousScore;
             PlayerPrefs.SetInt("ContRecord",itsContinuousRecord);
         }
-        flag = true;
+        isChanged = true;
         }
         // Saves only when something changed; the record tables above are written without their own
         // Save.
-        if(flag==true)
+        if(isChanged)
         PlayerPrefs.Save();
     }
     }
@@ -361,7 +361,6 @@ public class GameScoreManager : MonoBehaviour
     /// Shows the detail view and highlights the new rows for three seconds, then reverts.
     /// </summary>
     private IEnumerator ForceDetail() {
-    {
         isForceDetail = true;
         itsForceCurrent1 = itsCurrentRecord1;
         itsForceCurrent2 = itsCurrentRecord2;
@@ -369,7 +368,6 @@ public class GameScoreManager : MonoBehaviour
         isForceDetail = false;
         itsForceCurrent1 = -1;
         itsForceCurrent2 = -1;
-    }
     }
 
 

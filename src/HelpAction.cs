@@ -34,31 +34,27 @@ public class HelpAction : MonoBehaviour
     }
     public virtual void  Awake()
     {
-        int num = default(int);
-        int num2 = default(int);
-        num = itsHelpTexts.Length;
-        itsHelpString = new string[num];
-        itsPageRtString = new string[num];
-        for(num2 = 0; num2 < num; num2++)
+        int thePageCount = itsHelpTexts.Length;
+        itsHelpString = new string[thePageCount];
+        itsPageRtString = new string[thePageCount];
+        for(int thePage = 0; thePage < thePageCount; thePage++)
         {
-            itsHelpString[num2] = itsHelpTexts[num2].text;
+            itsHelpString[thePage] = itsHelpTexts[thePage].text;
             // Builds "n / total" labels, for example "2 / 5" for the second of five pages.
-            itsPageRtString[num2] = (num2 + 1) + " / " + num;
+            itsPageRtString[thePage] = (thePage + 1) + " / " + thePageCount;
         }
         itsPageLtString = "page -";
         // Index of the last page; with no texts this is -1 and OnGUI indexes an empty array.
-        itsHelpTextBorder = num - 1;
+        itsHelpTextBorder = thePageCount - 1;
         isOperationAvail = false;
     }
 
 
     public virtual IEnumerator Start() {
-    {
         itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero,1,0);
         // Buttons stay inert for 0.3 s so the click that opened the help is not taken as a press.
         yield return new WaitForSeconds(0.3f);
         isOperationAvail = true;
-    }
     }
 
 

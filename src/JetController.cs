@@ -7,32 +7,30 @@ using UnityEngine;
 public class JetController : MonoBehaviour
 {
     private ParticleEmitter itsEmitter;
-    private AudioSource itsAudio0;
-    private ConcurrentAudio itsAudio1;
+    private AudioSource itsFireSound;
+    private ConcurrentAudio itsJetSound;
     public virtual void  Start()
     {
-        Transform transform= default(Transform);
-        transform = this.transform;
         // Requires children named "JetEmitter", "FireSound" and "JetSound"; a missing one leaves a
         // null that StartJet will hit.
         itsEmitter = transform.Find("JetEmitter").particleEmitter;
-        itsAudio0 = transform.Find("FireSound").audio;
-        itsAudio1 = transform.Find("JetSound").GetComponent<ConcurrentAudio>();
+        itsFireSound = transform.Find("FireSound").audio;
+        itsJetSound = transform.Find("JetSound").GetComponent<ConcurrentAudio>();
     }
 
 
     public virtual void  StartJet()
     {
         itsEmitter.emit = true;
-        itsAudio0.Play();
-        itsAudio1.PlayAudio(0f);
+        itsFireSound.Play();
+        itsJetSound.PlayAudio(0f);
     }
 
 
     public virtual void  StopJet()
     {
         itsEmitter.emit = false;
-        itsAudio0.Stop();
-        itsAudio1.StopAudio(0f);
+        itsFireSound.Stop();
+        itsJetSound.StopAudio(0f);
     }
 }
