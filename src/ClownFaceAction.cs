@@ -100,7 +100,7 @@ public class ClownFaceAction : MonoBehaviour {
 			// 蛔霞滌 だ鎚檜陬,
 			itsRenderer.enabled = false;
 
-		};
+		}
 
 	}
 
@@ -141,8 +141,7 @@ public class ClownFaceAction : MonoBehaviour {
 
 			// The atlas holds four directions across (0.25 each) and two phases up (0.5 each);
 			// direction 2, phase 1 offsets the base by (0.5, 0.5).
-			Rect temp = new Rect ( ( itsBaseUvRect.x + ( ( float ) itsDirection * 0.25f ) ), ( itsBaseUvRect.y + ( ( float ) itsPhase * 0.5f ) ), itsBaseUvRect.width, itsBaseUvRect.height );
-			itsPlane.SetUV ( temp, 0 );
+			itsPlane.SetUV ( new Rect ( ( itsBaseUvRect.x + ( itsDirection * 0.25f ) ), ( itsBaseUvRect.y + ( itsPhase * 0.5f ) ), itsBaseUvRect.width, itsBaseUvRect.height ), 0 );
 
 		}
 

@@ -46,7 +46,6 @@ public class ClownMotor : MonoBehaviour
         itsInvokeCount = 0;
 
         theStartPoint = itsTransform.position;
-        theJetCount = 0;
 
         yield return new WaitForSeconds(5);
 
@@ -134,7 +133,7 @@ public class ClownMotor : MonoBehaviour
 
             while (Mathf.Abs(itsTransform.localPosition.x) < 5 && 85 > Vector3.Angle(itsTransform.up, Vector3.up))
             {
-                itsSpeed.x *= 1 + 1 * Time.deltaTime;
+                itsSpeed.x *= 1 + Time.deltaTime;
                 yield return null;
             }
 

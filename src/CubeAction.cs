@@ -19,9 +19,6 @@ public class CubeAction : MonoBehaviour{
 	private int itsPhase = 0;
 	private bool isFaceChanged = false;
 
-	static CubeAction(){
-	}
-
 	public void Awake(){
 		itsTransform = transform;
 		itsStandbyPosition = itsTransform.position;

@@ -168,24 +168,24 @@ public class GameController : MonoBehaviour
 
    private void DeadendTest()
    {
-   int[] yColor;
+   int[] theColorMap;
    if(itsGameStatus<0){
    // Color map indexed by board position, -1 meaning empty. It is rebuilt from world positions
    // because turns move cubes away from their array slots.
-   yColor=new int[100];
+   theColorMap=new int[100];
    int indexC;
    for(indexC=0;indexC<100;indexC++)
-   yColor[indexC]=-1;
+   theColorMap[indexC]=-1;
    for(int indexT=0;indexT<100;indexT++){
    if(itsCubeActions[indexT].GetCubeActive()){
    Vector3 thePosition=itsGameCubes[indexT].transform.position-itsBasePoint;
    int indexX=Mathf.RoundToInt(thePosition.x);
    int indexY=Mathf.RoundToInt(thePosition.y);
    indexC=indexY*10+indexX;
-   yColor[indexC]=itsCubeActions[indexT].RefColor();}}}else{
+   theColorMap[indexC]=itsCubeActions[indexT].RefColor();}}}else{
    // A null map is passed whenever the game is not in play.
-   yColor=null;}
-   itsDeadendTester.SetData(yColor);
+   theColorMap=null;}
+   itsDeadendTester.SetData(theColorMap);
    }
 
    public void OnGUI()
@@ -283,8 +283,7 @@ public class GameController : MonoBehaviour
 
    private IEnumerator GameHelp()
    {
-   GameObject theHelpInstance=null;
-   theHelpInstance=(GameObject)Instantiate(itsHelpPlane); 
+   GameObject theHelpInstance=(GameObject)Instantiate(itsHelpPlane);
    // Waits until the help plane has destroyed itself; a destroyed object tests as false.
    yield return new WaitForSeconds(1);
    while(theHelpInstance)yield return new WaitForSeconds(0.1f);
@@ -294,8 +293,7 @@ public class GameController : MonoBehaviour
 
    private IEnumerator GameSetting()
    {
-   GameObject theSettingInstance=null;
-   theSettingInstance=(GameObject)Instantiate(itsSettingPlane); 
+   GameObject theSettingInstance=(GameObject)Instantiate(itsSettingPlane);
    theSettingInstance.GetComponent<SettingPlaneAction>().SetHost(this);
    yield return new WaitForSeconds(1);
    while(theSettingInstance)yield return new WaitForSeconds(0.1f);
