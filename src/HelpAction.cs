@@ -22,16 +22,13 @@ public class HelpAction : MonoBehaviour
     public Texture2D itsExitBtnTexture;
     public Texture2D itsNextBtnTexture;
     public Texture2D itsLastBtnTexture;
-    private static int itsCurrentPage;
+    private static int itsCurrentPage = 0;
     private string[] itsHelpString;
     private string[] itsPageRtString;
     private string itsPageLtString;
     private int itsHelpTextBorder;
     private bool isOperationAvail;
     private Matrix4x4 itsGuiMatrix;
-    static HelpAction() {
-      HelpAction.itsCurrentPage = 0;
-    }
     public virtual void  Awake()
     {
         int thePageCount = itsHelpTexts.Length;
